@@ -23,13 +23,9 @@ namespace jp.co.belnoria.impl.ios.master
 		{
 			get
 			{
-				if (!Exists)
-				{
-					return null;
-				}
 				using (Stream strm = OpenStream())
 				{
-					return new XPathDocument(strm).CreateNavigator().SelectSingleNode("/Root/DeviceName")?.Value;
+					return strm == null ? null : new XPathDocument(strm).CreateNavigator().SelectSingleNode("/Root/DeviceName")?.Value;
 				}
 			}
 		}
