@@ -15,6 +15,7 @@ namespace jp.co.belnoria.tests
 
 		public RuleFixture()
 		{
+			// 兄弟ノードのキーには ' を含む値も使います
 			_server.Master("Rules",
 				"<AppleID unique=\"true\">m@example.com</AppleID>" +
 				"<ProductVersion rule=\"FullMatch\">17.1</ProductVersion>" +
@@ -27,9 +28,9 @@ namespace jp.co.belnoria.tests
 				"<HomeScreen check=\"ContainerPosition\"><dict><Name rule=\"FullMatch\">Mail</Name></dict>" +
 				"<dict><Name rule=\"RearMatch\" compare=\"ri\">Safari</Name></dict></HomeScreen>" +
 				"<Accounts check=\"MatchWithSibling\"><dict><Type>Mail</Type><Address rule=\"FrontMatch\" compare=\"x@\" sibling=\"Type\">x@example.com</Address></dict>" +
-				"<dict><Type>CalDAV</Type><Address rule=\"FullMatch\" sibling=\"Type\">cal@example.com</Address></dict></Accounts>" +
+				"<dict><Type>Cal'DAV</Type><Address rule=\"FullMatch\" sibling=\"Type\">cal@example.com</Address></dict></Accounts>" +
 				"<Wifi check=\"MatchWithSibling2\"><dict><SSID>office</SSID><Security rule=\"FullMatch\" sibling=\"SSID\">WPA2</Security></dict>" +
-				"<dict><SSID>guest</SSID><Security rule=\"FullMatch\" sibling=\"SSID\">WPA2</Security></dict></Wifi>");
+				"<dict><SSID>guest's</SSID><Security rule=\"FullMatch\" sibling=\"SSID\">WPA2</Security></dict></Wifi>");
 			_server.Device("a", "DeviceA",
 				"<ProductVersion>16.0</ProductVersion><ModelNumber>MQ12</ModelNumber><SerialNumber>ABC</SerialNumber>" +
 				"<AppleKeyboards><string>en_US@hw=US;sw=QWERTY</string><string>de_DE</string></AppleKeyboards>" +
@@ -44,8 +45,8 @@ namespace jp.co.belnoria.tests
 				"<WebClips><string>clipA</string></WebClips>" +
 				"<TripleClick><integer>1</integer></TripleClick>" +
 				"<HomeScreen><dict><Name>Mail2</Name></dict><dict><Name>Atari</Name></dict></HomeScreen>" +
-				"<Accounts><dict><Type>CalDAV</Type><Address>cal@example.com</Address></dict><dict><Type>Mail</Type><Address>y@corp</Address></dict></Accounts>" +
-				"<Wifi><dict><SSID>guest</SSID><Security>WPA2</Security></dict><dict><SSID>office</SSID><Security>WPA2</Security></dict></Wifi>",
+				"<Accounts><dict><Type>Cal'DAV</Type><Address>cal@example.com</Address></dict><dict><Type>Mail</Type><Address>y@corp</Address></dict></Accounts>" +
+				"<Wifi><dict><SSID>guest's</SSID><Security>WPA2</Security></dict><dict><SSID>office</SSID><Security>WPA2</Security></dict></Wifi>",
 				"dup@example.com");
 			_server.Device("c", "DeviceC", "", "c@example.com");
 			_server.Get("index.html");

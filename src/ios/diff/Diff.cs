@@ -708,21 +708,20 @@ namespace jp.co.belnoria.ios.diff
           sb.Append(" and ");
         }
         string rule = item.Item4;
-        // Values are placed inside single quotes, so a value containing a single quote breaks the
-        // expression.
+        // Values are written as XPath string literals, so they may contain quotes.
         if (rule.StartsWith("Front"))
         {
-          sb.AppendFormat("starts-with({0}, '{1}')", item.Item1, item.Item2);
+          sb.AppendFormat("starts-with({0}, {1})", item.Item1, XPathLiteral(item.Item2));
         }
         else if (rule.StartsWith("Rear"))
         {
           // Suffix test: for a value "abcdef" and "def", the start is 6 - 3 + 1 = 4, and substring
           // gives "def".
-          sb.AppendFormat("'{1}' = substring({0}, string-length({0})- string-length('{1}') +1)", item.Item1, item.Item2);
+          sb.AppendFormat("{1} = substring({0}, string-length({0})- string-length({1}) +1)", item.Item1, XPathLiteral(item.Item2));
         }
         else
         {
-          sb.AppendFormat("{0} = '{1}'", item.Item1, item.Item2);
+          sb.AppendFormat("{0} = {1}", item.Item1, XPathLiteral(item.Item2));
         }
       }
       return sb.ToString();
@@ -745,10 +744,22 @@ namespace jp.co.belnoria.ios.diff
           {
             sb.Append(" and ");
           }
-          sb.AppendFormat("{0} = '{1}'", item.Item1, item.Item2);
+          sb.AppendFormat("{0} = {1}", item.Item1, XPathLiteral(item.Item2));
         }
       }
       return sb.ToString();
+    }
+
+    /**
+     * 値をXPathの文字列リテラルにする（'を含む値はconcatでつなぐ）
+     */
+    private static string XPathLiteral(string value)
+    {
+      if (!value.Contains('\''))
+      {
+        return "'" + value + "'";
+      }
+      return "concat('" + value.Replace("'", "', \"'\", '") + "')";
     }
 
     private static void SetAttribute(XPathNavigator navi, string name, string value)
