@@ -21,7 +21,8 @@ namespace jp.co.belnoria.tests
 			{
 				Assert.Contains("登録デバイス数: 2<", server.Get("index.html"));
 
-				server.Device("d3", "iPhone3");
+				// 波括弧を含む名前も一覧に出ます
+				server.Device("d3", "iPhone{3}");
 				Assert.Contains("登録デバイス数: 3<", server.Get("index.html"));
 
 				File.Delete(server.Dir + "data/device/d1.xml");

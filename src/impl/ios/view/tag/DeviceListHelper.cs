@@ -69,15 +69,6 @@ namespace jp.co.belnoria.impl.ios.view.tag
 				}
 			}
 
-			// The stamps are recorded before rendering. If rendering fails, the next call may
-			// serve an older cache file.
-			checklist = check.Date;
-			lastupdated = dev.LastUpdate;
-			lastcollation = dev.LastCollation;
-			if (mast.Current.Exists)
-			{
-				masterModified = mast.Current.Modified;
-			}
 			int count = 0;
 
 			string template = File.ReadAllText(@".\htdocs\helper\DeviceList.html");
@@ -189,9 +180,9 @@ namespace jp.co.belnoria.impl.ios.view.tag
 						dicParam.Add("inlist", inlist.ToString().ToLower());
 						string tr = Util.XML.XslTransformToString(strm, @".\xslt\devicelist.xslt", dicParam);
 
-						// The XSLT output is used as a format string, so a literal brace in device
-						// data would make Format throw.
-						string row = string.Format(tr, imageSrc, ballid);
+						// The XSLT output is used as a format string, so braces from device data
+						// are doubled to stay literal.
+						string row = string.Format(tr.Replace("{", "{{").Replace("}", "}}"), imageSrc, ballid);
 
 						strb.AppendLine(row);
 						strm.Close();
@@ -203,11 +194,21 @@ namespace jp.co.belnoria.impl.ios.view.tag
 			strb.Append("</table>");
 
 			string html2 = strb.ToString();
-			if (!Directory.Exists(@".\htdocs\cache"))
+			if (!Directory.Exists(Path.Combine(programDir, @"htdocs\cache")))
 			{
-				Directory.CreateDirectory(@".\htdocs\cache");
+				Directory.CreateDirectory(Path.Combine(programDir, @"htdocs\cache"));
 			}
 			File.WriteAllText(listFile, html2);
+
+			// The stamps are recorded only once the cache is written, so a failed rendering is
+			// not served from an older cache file.
+			checklist = check.Date;
+			lastupdated = dev.LastUpdate;
+			lastcollation = dev.LastCollation;
+			if (mast.Current.Exists)
+			{
+				masterModified = mast.Current.Modified;
+			}
 			return html2;
 		}
 	}
