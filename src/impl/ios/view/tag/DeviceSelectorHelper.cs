@@ -3,6 +3,7 @@ namespace jp.co.belnoria.impl.ios.view.tag
 	using jp.co.belnoria.ws;
 	using jp.co.belnoria.ws.view.tag;
 	using jp.co.belnoria.ios.device;
+	using System.IO;
 	using System.Text;
 	using System.Reflection;
 	using System.Web.UI;
@@ -43,8 +44,11 @@ namespace jp.co.belnoria.impl.ios.view.tag
 
 			foreach (IDeviceInfo info in manager.List())
 			{
-				string row = Util.XML.XslTransformToString(info.OpenStream(), @".\xslt\deviceselector.xslt");
-				strb.Append(row);
+				using (Stream strm = info.OpenStream())
+				{
+					string row = Util.XML.XslTransformToString(strm, @".\xslt\deviceselector.xslt");
+					strb.Append(row);
+				}
 			}
 
 			return strb.ToString();
