@@ -20,16 +20,17 @@ namespace jp.co.belnoria.impl.ios
 		/// <param name="response">レスポンス</param>
 		void HttpAction.Proceed(RequestParser request, IPrincipal user, HttpListenerResponse response)
 		{
-			// /T also ends child processes. plutil.exe is stopped separately in case any instances
-			// are left running outside the tree.
+			// /F is needed to end the inspector, which runs without a window. /T also ends child
+			// processes. plutil.exe is stopped separately in case any instances are left running
+			// outside the tree.
 			ProcessStartInfo psi = new ProcessStartInfo();
 			psi.FileName = "taskkill.exe";
 			psi.CreateNoWindow = true;
 			psi.UseShellExecute = false;
-			psi.Arguments = "/IM iOSInspector.exe /T";
+			psi.Arguments = "/F /IM iOSInspector.exe /T";
 			Process.Start(psi);
 
-			psi.Arguments = "/IM plutil.exe /T";
+			psi.Arguments = "/F /IM plutil.exe /T";
 			Process.Start(psi);
 		}
 
