@@ -58,7 +58,7 @@ namespace jp.co.belnoria.impl.ios
 			// デバイス名、端末内フォルダ数、端末内ファイル数、端末内追加ファイル数、一致ファイル数、不一致ファイル数等を出力。
 			// 形式 .csv
 			using (Stream strmDev = di.OpenStream())
-			using (MemoryStream outDev = DiffManager.test(strmDev))
+			using (MemoryStream outDev = DiffManager.Compare(strmDev))
 			{
 				outDev.Position = 0;
 				Dictionary<string, object> dicParam = new Dictionary<string, object>();

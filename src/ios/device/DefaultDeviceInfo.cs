@@ -155,7 +155,7 @@ namespace jp.co.belnoria.ios.device
 			// Counts every node marked as unmatched, non-unique, short or extra. Zero such nodes
 			// means matched.
 			Stream device = ((IDeviceInfo)this).OpenStream();
-			MemoryStream output = DiffManager.test(device);
+			MemoryStream output = DiffManager.Compare(device);
 			device.Close();
 			output.Position = 0;
 

@@ -15,7 +15,7 @@ namespace jp.co.belnoria.ios.diff
 		/// xslt\diff.xslt でデバイスをマスターと照合し、結果を返します。
 		/// マスターはパラメータ master、Diff と UniqueChecker は拡張オブジェクトとして渡します。
 		/// </summary>
-		public static MemoryStream test(Stream device)
+		public static MemoryStream Compare(Stream device)
 		{
 			XsltArgumentList args = new XsltArgumentList();
 			args.AddParam("master", "", OpenMaster());
