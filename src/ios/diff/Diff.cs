@@ -675,10 +675,9 @@ namespace jp.co.belnoria.ios.diff
             string compare = ruleNode.GetAttribute("compare", "");
             condition.Add(Tuple.Create(ruleNode.Name, compare, sibling, rule));
           }
-          string siblingXPath = string.Format("{0}", sibling);
           // The sibling attribute is evaluated as an XPath relative to the master container. Every
           // node it selects becomes a key entry holding that node's name and text.
-          foreach (XPathNavigator siblingNode in (XPathNodeIterator)container.Evaluate(siblingXPath))
+          foreach (XPathNavigator siblingNode in (XPathNodeIterator)container.Evaluate(sibling))
           {
             var siblingItem = Tuple.Create(siblingNode.Name, siblingNode.Value, "", "");
             if (!condition.Contains(siblingItem, new MasterComparer()))
@@ -697,11 +696,11 @@ namespace jp.co.belnoria.ios.diff
       return conditions;
     }
 
-    private static string MakeXPathCondition(List<Tuple<string, string, string, string>> m1)
+    private static string MakeXPathCondition(List<Tuple<string, string, string, string>> condition)
     {
       int count = 0;
       StringBuilder sb = new StringBuilder();
-      foreach (var item in m1)
+      foreach (var item in condition)
       {
         if (count++ > 0)
         {
@@ -731,11 +730,11 @@ namespace jp.co.belnoria.ios.diff
     /// Builds the key-only expression used by MatchWithSibling2. Entries with a sibling path are
     /// skipped, and their values are checked afterwards.
     /// </summary>
-    private static string MakeXPathCondition2(List<Tuple<string, string, string, string>> m1)
+    private static string MakeXPathCondition2(List<Tuple<string, string, string, string>> condition)
     {
       int count = 0;
       StringBuilder sb = new StringBuilder();
-      foreach (var item in m1)
+      foreach (var item in condition)
       {
         string sibling = item.Item3;
         if (string.IsNullOrEmpty(sibling))
