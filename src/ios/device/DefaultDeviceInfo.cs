@@ -168,9 +168,9 @@ namespace jp.co.belnoria.ios.device
 
 			string xpathCount = "descendant::*[@match='false' or @unique='false' or @match='short' or @match='extra']";
 
-			XPathNodeIterator dmCount = (XPathNodeIterator)navigator.Evaluate(xpathCount);
+			XPathNodeIterator unmatchedNodes = (XPathNodeIterator)navigator.Evaluate(xpathCount);
 
-			_unmatch = dmCount.Count;
+			_unmatch = unmatchedNodes.Count;
 			if (_unmatch > 0)
 			{
 				_match = false;
