@@ -21,8 +21,7 @@ namespace jp.co.belnoria.impl.ios
 		void HttpAction.Proceed(RequestParser request, IPrincipal user, HttpListenerResponse response)
 		{
 			// Missing or empty "name" does nothing and writes no response body.
-			string name = "";
-			name = request.Parameter.FirstOrDefault(n => n.Key == "name").Value;
+			string name = request.Parameter.FirstOrDefault(n => n.Key == "name").Value;
 
 			if (string.IsNullOrEmpty(name))
 			{
