@@ -85,12 +85,8 @@ namespace jp.co.belnoria.impl.ios
 				// ファイル名を文字列でヘッダに詰める
 				response.ContentEncoding = Encoding.UTF8;
 				string file = di.Name + dt + ".csv";
-				MemoryStream mse = new MemoryStream();
 				byte[] fileArray = Encoding.UTF8.GetBytes(file);
-				mse.Write(fileArray, 0, fileArray.Length);
-				mse.Position = 0;
-				mse.CopyTo(response.OutputStream);
-				mse.Close();
+				response.OutputStream.Write(fileArray, 0, fileArray.Length);
 			}
 		}
 	}
