@@ -180,11 +180,9 @@ namespace jp.co.belnoria.impl.ios.view.tag
 						dicParam.Add("inlist", inlist.ToString().ToLower());
 						string tr = Util.XML.XslTransformToString(strm, @".\xslt\devicelist.xslt", dicParam);
 
-						// The XSLT output is used as a format string, so braces from device data
-						// are doubled to stay literal.
-						string row = string.Format(tr.Replace("{", "{{").Replace("}", "}}"), imageSrc, ballid);
-
-						strb.AppendLine(row);
+						// The XSLT output is appended as it is, so braces from device data stay
+						// literal.
+						strb.AppendLine(tr);
 						strm.Close();
 					}
 
