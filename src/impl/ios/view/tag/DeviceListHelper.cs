@@ -192,9 +192,10 @@ namespace jp.co.belnoria.impl.ios.view.tag
 			strb.Append("</table>");
 
 			string html2 = strb.ToString();
-			if (!Directory.Exists(Path.Combine(programDir, @"htdocs\cache")))
+			string cacheDir = Path.Combine(programDir, @"htdocs\cache");
+			if (!Directory.Exists(cacheDir))
 			{
-				Directory.CreateDirectory(Path.Combine(programDir, @"htdocs\cache"));
+				Directory.CreateDirectory(cacheDir);
 			}
 			File.WriteAllText(listFile, html2);
 
